@@ -281,7 +281,12 @@ public static class Input
     }
 
     public static void Release(KeyCode key) => held.Remove(key);
-    public static void Clear() => held.Clear();
+    public static void Clear()
+    {
+        held.Clear();
+        down.Clear();
+        mouseDown = false;
+    }
 
     public static void Tap(float x, float y)
     {
