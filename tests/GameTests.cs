@@ -106,6 +106,10 @@ public class GameTests
         Assert.Equal(0, Velocity.y, 0);
         Do("release Z", "hold Z", "run 5", "release Z", "hold Z", "run 1");
         Assert.Equal(new[] { "sound jump", "sound jump" }, log);
+        // Nor one after a shot in the air ends.
+        Do("hold X", "run 1");
+        for (int i = 0; i < 40; i++) Do("release Z", "hold Z", "run 1");
+        Assert.Equal(new[] { "sound jump", "sound jump", "sound shot" }, log);
     }
 
     [Fact]

@@ -263,7 +263,7 @@ public class player : MonoBehaviour
         m_TaskCount += Time.deltaTime * 40;
         if (m_TaskCount > 20)
         {
-            SetTask(0);
+            SetTask(4);
         }
         MoveCommand();
         if (ShotCommand())
