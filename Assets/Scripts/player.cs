@@ -509,9 +509,9 @@ public class player : MonoBehaviour
         }
         Collsion();
         // Z is pinned to 0 to keep the body on the play plane.
-        Vector3 a = transform.position;
-        a.z = 0;
-        transform.position= a;
+        Vector3 pos = transform.position;
+        pos.z = 0;
+        transform.position= pos;
 
    }
 }

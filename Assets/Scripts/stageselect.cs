@@ -49,7 +49,6 @@ public class stageselect : MonoBehaviour {
 	}
 	
 	public void Update () {
-		bool flag = true;
 		
 		
 				if (Application.platform == RuntimePlatform.Android) {
@@ -81,7 +80,7 @@ public class stageselect : MonoBehaviour {
 				
 			}
 		}
-		if (m_flag == flag) {
+		if (m_flag == true) {
 			m_count += 1.0f * Time.deltaTime;
 			// Loads roughly 0.3 s after the tap, measured in frame time.
 			if (m_count > 0.3f) {
